@@ -2,7 +2,7 @@
  * Stand-in for the CAD host's NXOpen API (namespace NXOpen), not the host itself: only the members
  * that src/ calls. The listing window writes to standard output and the log file to standard
  * error. A part file is plain text with one object a line: its name, optionally followed by '|'
- * and a status word; an object is alive when the word is missing or "alive".
+ * and a status word; an object is alive when the word is missing.
  */
 using System;
 using System.Collections.Generic;
@@ -209,7 +209,7 @@ namespace NXOpen
                 }
                 string[] fields = line.Split('|');
                 string status = fields.Length > 1 ? fields[1].Trim() : "";
-                NXObject obj = new NXObject { Name = fields[0].Trim(), Alive = status == "" || status == "alive" };
+                NXObject obj = new NXObject { Name = fields[0].Trim(), Alive = status == "" };
                 session.AddObject(obj);
                 part.Objects.Add(obj);
             }
