@@ -195,7 +195,7 @@ public sealed class CheckerExecutor
             int loaded = status.NumberUnloadedParts;
             for (int i = 0; i < loaded; i++)
             {
-                NXException.Create(status.GetStatus(i));
+                throw NXException.Create(status.GetStatus(i));
             }
         }
         finally
@@ -208,7 +208,7 @@ public sealed class CheckerExecutor
 
         if (theSession.Parts.Work == null)
         {
-            NXException.Create(3615032);
+            throw NXException.Create(3615032);
         }
     }
 }
