@@ -192,8 +192,8 @@ public sealed class CheckerExecutor
             // in the finally block whether or not the open throws.
             theSession.Parts.OpenActiveDisplay(filePath, DisplayPartOption.ReplaceExisting, out status);
 
-            int loaded = status.NumberUnloadedParts;
-            for (int i = 0; i < loaded; i++)
+            int nUnloaded = status.NumberUnloadedParts;
+            for (int i = 0; i < nUnloaded; i++)
             {
                 throw NXException.Create(status.GetStatus(i));
             }
