@@ -37,7 +37,7 @@ namespace CheckMate.Example
         public override void DoCheck()
         {
             Session theSession = Session.GetSession();
-            UFObj calls = UFSession.GetUFSession().Obj;
+            UFObj ufObj = UFSession.GetUFSession().Obj;
 
             // Get parameters' values, flag, logger
             string objName = GetParameter("ObjectName").GetStringValue();
@@ -57,18 +57,18 @@ namespace CheckMate.Example
                 // Cycling starts from Tag.Null and continues from the tag passed back in, and the
                 // loop ends when Tag.Null comes back. For example, two matching objects give two
                 // passes through the loop.
-                calls.CycleByName(objName, ref tag);
-                while (tag != NXOpen.Tag.Null)
+                ufObj.CycleByName(objName, ref tag);
+                while (tag != Tag.Null)
                 {
                     // Check if the object is alive
-                    if (calls.AskStatus(tag) == UFConstants.UF_OBJ_ALIVE)
+                    if (ufObj.AskStatus(tag) == UFConstants.UF_OBJ_ALIVE)
                     {
                         // Only objects whose status is alive are collected and logged; other
                         // matches are skipped, but the cycle still advances.
                         namedObjects.Add(tag);
                         logger.LogNXObject(nodeResult, (NXObject)NXObjectManager.Get(tag));
                     }
-                    calls.CycleByName(objName, ref tag);
+                    ufObj.CycleByName(objName, ref tag);
                 }
 
                 // Check if no named object found
